@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using CrystalDecisions.CrystalReports.Engine;
+using Newtonsoft.Json;
+using System.Web.UI;
+using SOSSData;
+
+namespace EllaBex
+{
+    public partial class CarParkUseTimePage : Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!IsPostBack)
+            {
+                InitFilterData();
+            }
+        }
+
+        #region Methods
+
+        private void InitFilterData()
+        {
+            hdReportTyp.Value = Request.QueryString["RptTyp"].ToString();
+
+            TextBox1.Text = "10";
+            
+            Session["CarRegister_Document"] = null;
+            var languageusing = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
+
+            hdDateBegin.Value = DateTime.Today.ToString(languageusing);
+
+            #region agents
+
+            var agents = MDataContext.Instance.GetAgents();
+            var agentList = agents.Select(rw => new { Value = rw.Id, Label = rw.Name }).ToList();
+            var json = JsonConvert.SerializeObject(agentList);
+            hdTempAgentList.Value = json;
+
+            #endregion
+
+            #region branch/site
+            var sites = MDataContext.Instance.GetSites();
+            var branchList = sites.Select(rw => new { Value = rw.Code, Label = rw.Name }).ToList();
+            json = JsonConvert.SerializeObject(branchList);
+            hfdTempBrnList.Value = json;
+            #endregion
+
+            #region car types
+            var carTyps = MDataContext.Instance.GetCarTyps();
+            var cartypList = carTyps.Select(rw => new { Value = rw.Id, Label = rw.Name }).ToList();
+            json = JsonConvert.SerializeObject(cartypList);
+            hdTempCarTyp.Value = json;
+
+            #endregion
+        }
+
+        private void CreateReport()
+        {
+
+            try{
+            var document = new ReportDocument();
+
+            document.Load(Server.MapPath("~/Report/3_3/ViewCarParkTimeUse.rpt"));
+
+            var dataSet = new DataSet();
+
+            FindControl("jqxDateTimeInputStart");
+
+            var dateRange = new Dictionary<string, object>();
+            var languageusing = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
+            var startDate = DateTime.Parse(hdDateBegin.Value,languageusing);
+
+
+
+            string carTyp = null;
+            string agentTyp = null;
+            string brnTyp = null;
+            string carTyp_Text = "ทั้งหมด";
+
+            carTyp = hdUseAllCarTyp.Value.ToLower().Equals("true") ? "" :  hdCarTypList.Value;
+            agentTyp = hdUseAllAgent.Value.ToLower().Equals("true") ? "" : hdSelectAgents.Value;
+            brnTyp = hdUseAllBranch.Value.ToLower().Equals("true") ? "" : hdBranchList.Value;
+
+
+            if (!hdUseAllCarTyp.Value.ToLower().Equals("true"))
+            {
+                var items = hdCarTypList.Value.Split(',').Distinct();
+
+
+                carTyp_Text = string.Join(",", MDataContext.Instance.GetCarTyps()
+                    .Where(t => items.Contains(t.Id.ToString()))
+                    .Select(t => t.Name)
+                    .ToArray());
+            }
+
+            
+
+            dateRange.Add("@Start_Date", startDate);
+            dateRange.Add("@end_Date", startDate);
+
+            dateRange.Add("@BrachCodes", brnTyp);
+            dateRange.Add("@MaxFlag", hdReportTyp.Value == "0" ? "Y" : "N");
+            dateRange.Add("@RowConut", int.Parse(TextBox1.Text));
+            dateRange.Add("@AgentCodes", agentTyp);
+            dateRange.Add("@CarTyps", carTyp);
+
+            dataSet = MDataContext.Instance.TakeData("Sp_GetCarParkTimUse", "ViewCarUsingTime", dateRange,
+                CommandType.StoredProcedure);
+
+            #region SETTING REPORT
+            document.SetDataSource(dataSet);
+
+            if (hdReportTyp.Value == "0")
+            {
+                 document.SetParameterValue("sossTitle", string.Format("รายงานรถขนส่งสินค้าที่ใช้เวลาในการรับสินค้ามากที่สุด {0} ลำดับ", TextBox1.Text));
+
+            }
+            else
+            {
+                document.SetParameterValue("sossTitle", string.Format("รายงานรถขนส่งสินค้าที่ใช้เวลาในการรับสินค้าน้อยที่สุด {0} ลำดับ", TextBox1.Text));
+            }
+
+            document.SetParameterValue("reportBeginDate", startDate);
+            document.SetParameterValue("reportAgent", hdUseAllAgent.Value.ToLower().Equals("true") ? "ทั้งหมด" : agentTyp);
+            document.SetParameterValue("reportBranch", hdUseAllBranch.Value.ToLower().Equals("true") ? "ทั้งหมด" : brnTyp);
+            document.SetParameterValue("reportCarType", carTyp_Text);
+            #endregion
+
+            Session["CarRegister_Document"] = document;
+            ScriptManager.RegisterStartupScript(Page, typeof(Page), "OpenWindow", "window.open('ReportViewer.aspx?Param=CarRegister_Document');", true);
+
+
+            }
+            catch
+            {
+            }
+
+        }
+
+
+
+
+        #endregion
+        protected void btn_CreateReport_Click(object sender, EventArgs e)
+        {
+            CreateReport();
+        }
+
+
+    }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using CrystalDecisions.CrystalReports.Engine;
+using Newtonsoft.Json;
+using System.Web.UI;
+
+namespace EllaBex
+{
+    public partial class CarUseTimeComparePage : Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!IsPostBack)
+            {
+                Session["CarRegister_Document"] = null;
+                var languageusing = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
+                hdDateBegin.Value = DateTime.Today.ToString(languageusing);
+                hdDateEnd.Value = DateTime.Today.ToString(languageusing);
+                hdReportTyp.Value = Request.QueryString["RptTyp"].ToString();
+
+            }
+
+            #region branch/site
+            if (string.IsNullOrEmpty(hfdTempBrnList.Value))
+            { 
+            var sites = MDataContext.Instance.Sites;
+            var branchList = sites.Select(rw => new { Value = rw.Code, Label = rw.Name }).ToList();
+            var json = JsonConvert.SerializeObject(branchList);
+            hfdTempBrnList.Value = json;
+            }
+            #endregion
+
+
+            if (Session["CarRegister_Document"] != null)
+            {
+                this.CrystalReportViewer1.ReportSource = Session["CarRegister_Document"] as ReportDocument;
+            }
+
+        }
+        private void CreateReport()
+        {
+
+            try{
+            var document = new ReportDocument();
+
+            document.Load(Server.MapPath("~/Report/ViewGraphCarUseTimeCompare.rpt"));
+
+            var dataSet = new DataSet();
+
+
+            FindControl("jqxDateTimeInputStart");
+            FindControl("jqxDateTimeInputEnd");
+
+            var dateRange = new Dictionary<string, object>();
+            var languageusing = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
+            var startDate = DateTime.Parse(hdDateBegin.Value,languageusing);
+            var endDate = DateTime.Parse(hdDateEnd.Value, languageusing);
+
+
+            dateRange.Add("@Start_Date", startDate);
+            dateRange.Add("@End_Date", endDate);
+            if (hdUseAllBranch.Value.Equals("true"))
+            {
+                dateRange.Add("@BrachCodes",  null);
+            }
+            else
+            {
+                dateRange.Add("@BrachCodes", checkedBranchItemsLogs.Value);
+            }
+
+            dateRange.Add("@MaxFlag", hdReportTyp.Value == "0" ? "Y" : "N");
+            dataSet = MDataContext.Instance.TakeData("Sp_GetCarParkTimUseCompare", "ViewCarUsingTime", dateRange,
+                CommandType.StoredProcedure);
+
+            #region SETTING REPORT
+            document.SetDataSource(dataSet);
+
+            if (hdReportTyp.Value == "0")
+            {
+                document.SetParameterValue("sossTitle", string.Format("รายงานเปรียบเทียบรถขนส่งสินค้าที่ใช้เวลาในการเข้ารับสินค้ามากที่สุด"));
+            }
+            else
+            {
+                document.SetParameterValue("sossTitle", string.Format("รายงานเปรียบเทียบรถขนส่งสินค้าที่ใช้เวลาในการเข้ารับสินค้าน้อยที่สุด"));
+            }
+
+
+            #endregion
+
+            Session["CarRegister_Document"] = document;
+            this.CrystalReportViewer1.ReportSource = document;
+
+            UpdatePanel1.Update();
+                 }
+            catch
+            { }
+        }
+        protected void btn_CreateReport_Click(object sender, EventArgs e)
+        {
+            CreateReport();
+        }
+
+    }
+}

@@ -14,10 +14,8 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Globalization;
 using CrystalDecisions.CrystalReports.Engine;
-using CrystalDecisions.Shared;
 using System.Data.SqlTypes;
 using System.Security.Cryptography;
-using SOSS.Utilities;
 
 namespace EllaBex
 {

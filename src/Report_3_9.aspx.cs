@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Data;
 using System.Data.SqlClient;
 using System.Collections;
-using CrystalDecisions.Shared;
 using CrystalDecisions.CrystalReports.Engine;
 using System.Web.UI.HtmlControls;
 using Newtonsoft.Json;

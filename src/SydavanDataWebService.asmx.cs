@@ -4,7 +4,7 @@ using System.Web;
 using System.Web.Services;
 using System.Web.Script.Serialization;
 using System.ComponentModel;
-using SYDAVANData;
+using SOSSData;
 using Newtonsoft.Json;
 
 

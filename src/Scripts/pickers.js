@@ -1,0 +1,1 @@
+// picker script: see issue 5

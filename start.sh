@@ -33,6 +33,9 @@ if [ -z "$(as_postgres "-c \"SELECT 1 FROM pg_database WHERE datname = 'carserve
     PGPASSWORD=ellabex psql -v ON_ERROR_STOP=1 -q -h 127.0.0.1 -U ellabex -d carserver -f db/schema.sql
 fi
 
+mkdir -p src/App_Data
+[ -e src/App_Data/membership.sqlite ] || sqlite3 src/App_Data/membership.sqlite < db/membership.sql
+
 nohup dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14330 \
     "Host=127.0.0.1;Port=5432;Database=carserver;Username=ellabex;Password=ellabex" \
     > "$run/sqlserver.log" 2>&1 &

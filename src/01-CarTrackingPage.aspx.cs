@@ -152,11 +152,9 @@ namespace EllaBex
                     AgentCode = checkedItemsLogs.Value;
                 }
 
-                // Branch codes are also read from checkedItemsLogs, not from a separate branch
-                // field.
                 if (!(hdUseAllBranch.Value.Equals("true")))
                 {
-                    BranchCode = checkedItemsLogs.Value;
+                    BranchCode = checkedBranchItemsLogs.Value;
                 }
 
 

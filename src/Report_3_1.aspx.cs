@@ -176,11 +176,12 @@ namespace EllaBex
 
 
         /// <summary>
-        /// Page method that returns the key unchanged and stores nothing.
+        /// Page method that stores the value in session under the key and returns the key.
         /// </summary>
-        [WebMethod]
+        [WebMethod(EnableSession = true)]
         public static string SetSessionValue( string key, string value)
         {
+            System.Web.HttpContext.Current.Session[key] = value;
             return key; 
         }
     }

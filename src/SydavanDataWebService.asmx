@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="SydavanDataWebService.asmx.cs" Class="EllaBex.SydavanDataWebService" %>

@@ -41,7 +41,7 @@ nohup dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14330 \
     > "$run/sqlserver.log" 2>&1 &
 echo $! > "$run/sqlserver.pid"
 
-MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:9000 \
+MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:9000 /maxconns=1 /maxreqs=1 \
     > "$run/fastcgi.log" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 
@@ -68,5 +68,5 @@ http {
 }
 CONF
 nginx -c "$run/nginx.conf"
-until curl -s -o /dev/null http://127.0.0.1:8080/AccountLogin.aspx; do sleep 1; done
+until curl -sf -o /dev/null http://127.0.0.1:8080/AccountLogin.aspx; do sleep 1; done
 echo "EllaBex is up on http://127.0.0.1:8080/"

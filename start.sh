@@ -15,6 +15,7 @@ stop() {
         rm -f "$pid"
     done
     nginx -c "$run/nginx.conf" -s stop 2>/dev/null || true
+    pg_ctlcluster "$pg_version" main stop 2>/dev/null || true
 }
 if [ "${1:-}" = stop ]; then stop; exit 0; fi
 stop
@@ -23,7 +24,7 @@ dotnet build src/EllaBex.csproj -nologo -v q
 dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q
 
 pg_ctlcluster "$pg_version" main start 2>/dev/null || true
-until pg_isready -q -h 127.0.0.1 -p 5432; do sleep 1; done
+for _ in $(seq 60); do pg_isready -q -h 127.0.0.1 -p 5432 && break; sleep 1; done
 as_postgres() { su postgres -c "psql -v ON_ERROR_STOP=1 -qtA $*"; }
 if [ -z "$(as_postgres "-c \"SELECT 1 FROM pg_roles WHERE rolname = 'ellabex'\"")" ]; then
     as_postgres "-c \"CREATE ROLE ellabex LOGIN PASSWORD 'ellabex'\""
@@ -68,5 +69,12 @@ http {
 }
 CONF
 nginx -c "$run/nginx.conf"
-until curl -sf -o /dev/null http://127.0.0.1:8080/AccountLogin.aspx; do sleep 1; done
-echo "EllaBex is up on http://127.0.0.1:8080/"
+for _ in $(seq 120); do
+    if curl -sf -o /dev/null http://127.0.0.1:8080/AccountLogin.aspx; then
+        echo "EllaBex is up on http://127.0.0.1:8080/"
+        exit 0
+    fi
+    sleep 1
+done
+echo "EllaBex did not come up: see $run/*.log" >&2
+exit 1

@@ -298,53 +298,19 @@ namespace SqlServerStandIn
             byte type = Byte();
             switch (type)
             {
-                case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24:
+                case 0x26: case 0x68: case 0x6D: case 0x6F:
                     {
                         Byte();
                         int length = Byte();
                         p.Value = length == 0 ? null : Fixed(type, Bytes(length));
                         break;
                     }
-                case 0x6A: case 0x6C:
-                    {
-                        Byte();
-                        Byte();
-                        int scale = Byte();
-                        int length = Byte();
-                        if (length > 0)
-                        {
-                            bool positive = Byte() == 1;
-                            var magnitude = new System.Numerics.BigInteger(Bytes(length - 1).Concat(new byte[] { 0 }).ToArray());
-                            var value = (decimal)magnitude / (decimal)Math.Pow(10, scale);
-                            p.Value = positive ? value : -value;
-                        }
-                        break;
-                    }
-                case 0x28:
-                    {
-                        int length = Byte();
-                        if (length > 0)
-                        {
-                            var b = Bytes(3);
-                            p.Value = new DateTime(1, 1, 1).AddDays(b[0] | (b[1] << 8) | (b[2] << 16));
-                        }
-                        break;
-                    }
-                case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD:
+                case 0xE7: case 0xEF:
                     {
                         int max = UShort();
-                        if (type != 0xA5 && type != 0xAD)
-                            Bytes(5);
+                        Bytes(5);
                         byte[] raw = max == 0xFFFF ? Plp() : VarLength();
-                        if (raw != null)
-                        {
-                            if (type == 0xE7 || type == 0xEF)
-                                p.Value = Encoding.Unicode.GetString(raw);
-                            else if (type == 0xA7 || type == 0xAF)
-                                p.Value = Encoding.Latin1.GetString(raw);
-                            else
-                                p.Value = raw;
-                        }
+                        p.Value = raw == null ? null : Encoding.Unicode.GetString(raw);
                         break;
                     }
                 default:
@@ -385,11 +351,6 @@ namespace SqlServerStandIn
                     return b[0] != 0;
                 case 0x6D:
                     return b.Length == 4 ? BitConverter.ToSingle(b, 0) : BitConverter.ToDouble(b, 0);
-                case 0x6E:
-                    return b.Length == 4 ? BitConverter.ToInt32(b, 0) / 10000m
-                        : (((long)BitConverter.ToInt32(b, 0) << 32) | BitConverter.ToUInt32(b, 4)) / 10000m;
-                case 0x24:
-                    return new Guid(b);
                 default:
                     if (b.Length == 4)
                         return SqlEpoch.AddDays(BitConverter.ToUInt16(b, 0)).AddMinutes(BitConverter.ToUInt16(b, 2));

@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # Starts the whole site on http://127.0.0.1:8080/: PostgreSQL (creating and loading the database
 # when it is missing), the SQL Server stand-in, Mono's FastCGI server and nginx in front of it.
-# ./start.sh stop ends what it started.
+# ./start.sh stop ends what it started; ./start.sh fresh starts on a new, empty database.
 set -euo pipefail
 cd "$(dirname "$0")"
 root=$(pwd)
@@ -26,6 +26,10 @@ dotnet build stubs/SqlServer/SqlServer.csproj -nologo -v q
 pg_ctlcluster "$pg_version" main start 2>/dev/null || true
 for _ in $(seq 60); do pg_isready -q -h 127.0.0.1 -p 5432 && break; sleep 1; done
 as_postgres() { su postgres -c "psql -v ON_ERROR_STOP=1 -qtA $*"; }
+if [ "${1:-}" = fresh ]; then
+    as_postgres "-c \"DROP DATABASE IF EXISTS carserver\""
+    rm -f src/App_Data/membership.sqlite
+fi
 if [ -z "$(as_postgres "-c \"SELECT 1 FROM pg_roles WHERE rolname = 'ellabex'\"")" ]; then
     as_postgres "-c \"CREATE ROLE ellabex LOGIN PASSWORD 'ellabex'\""
 fi

@@ -24,6 +24,7 @@
                                 <asp:ListItem Value="2" Text="User" Selected="True" />
                             </asp:DropDownList></td></tr>
                         <tr><td colspan="2"><asp:Literal ID="ErrorMessage" runat="server" EnableViewState="false" /></td></tr>
+                        <tr><td colspan="2"><asp:CustomValidator ID="UserValidator" runat="server" ValidationGroup="CreateUserWizard1" Display="None" OnServerValidate="UserValidator_ServerValidate" /></td></tr>
                     </table>
                 </ContentTemplate>
             </asp:CreateUserWizardStep>

@@ -93,6 +93,10 @@ public partial class NewAccountRegisterPage : System.Web.UI.Page
     {
 
     }
+    protected void UserValidator_ServerValidate(object source, ServerValidateEventArgs args)
+    {
+        args.IsValid = !InvalidUser();
+    }
     protected void CreateUserWizard1_NextButtonClick(object sender, WizardNavigationEventArgs e)
     {
         e.Cancel = InvalidUser();

@@ -45,10 +45,18 @@ public class AdminTests
     {
         string name = "chk" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        Register(" " + name, "Secret-77", name + "@example.com");
-        Register(name + "a", "x" + name + "a1", name + "@example.com");
-        Register(name + "b", "Secret-77", "not-an-address");
+        var mistakes = new[]
+        {
+            (Register(" " + name, "Secret-77", name + "@example.com"), "The username cannot contain leading or trailing spaces."),
+            (Register(name + "a", "x" + name + "a1", name + "@example.com"), "The username may not appear anywhere in the password."),
+            (Register(name + "b", "Secret-77", "not-an-address"), "Invalid Email Address")
+        };
 
+        foreach (var (page, message) in mistakes)
+        {
+            Assert.Equal("NewAccountRegisterPage.aspx", page.Page);
+            Assert.Contains(message, page.Html);
+        }
         Assert.Equal(0, Stored(" " + name) + Stored(name) + Stored(name + "a") + Stored(name + "b"));
     }
 

@@ -100,12 +100,17 @@ CREATE FUNCTION InList(list text, val text) RETURNS boolean LANGUAGE sql IMMUTAB
     SELECT coalesce(list, '') = '' OR val = ANY (string_to_array(list, ','))
 $$;
 
+-- True when the time falls between the start and the whole end day; a missing bound is no bound.
+CREATE FUNCTION InPeriod(val timestamp, start_date timestamp, end_date timestamp) RETURNS boolean LANGUAGE sql IMMUTABLE AS $$
+    SELECT (start_date IS NULL OR val >= start_date) AND (end_date IS NULL OR val < end_date::date + 1)
+$$;
+
 CREATE FUNCTION SP_GetParkingLog(Start_Date timestamp DEFAULT NULL, End_Date timestamp DEFAULT NULL,
     LicenseNumber text DEFAULT NULL, CarTyps text DEFAULT NULL, AgentCodes text DEFAULT NULL,
     BrachCodes text DEFAULT NULL, Status text DEFAULT NULL, User_Id integer DEFAULT NULL)
 RETURNS SETOF View_ParkingLog LANGUAGE sql STABLE AS $$
     SELECT p.* FROM View_ParkingLog p
-    WHERE ($1 IS NULL OR p.LogTime >= $1) AND ($2 IS NULL OR p.LogTime < $2::date + 1)
+    WHERE InPeriod(p.LogTime, $1, $2)
       AND p.LicenseNumber LIKE '%' || coalesce($3, '') || '%'
       AND InList($4, p.CarTypeId::text) AND InList($5, p.AgentId::text)
       AND InList($6, p.Branch_Code) AND InList($7, p.Status::text)
@@ -117,7 +122,7 @@ CREATE FUNCTION SP_GetCarParkTracking(Start_Date timestamp DEFAULT NULL, End_Dat
     BrachCodes text DEFAULT NULL, User_Id integer DEFAULT NULL)
 RETURNS SETOF View_ParkingLog LANGUAGE sql STABLE AS $$
     SELECT p.* FROM View_ParkingLog p
-    WHERE ($1 IS NULL OR p.LogTime >= $1) AND ($2 IS NULL OR p.LogTime < $2::date + 1)
+    WHERE InPeriod(p.LogTime, $1, $2)
       AND InList($3, p.LicenseNumber) AND InList($4, p.CarTypeId::text)
       AND InList($5, p.AgentId::text) AND InList($6, p.Branch_Code)
     ORDER BY p.LicenseNumber, p.LogTime, p.Id
@@ -130,7 +135,7 @@ RETURNS TABLE (Branch_Code varchar, Branch_Name varchar, Entries integer) LANGUA
     SELECT s.Code, s.Name,
            (SELECT count(*)::integer FROM View_ParkingLog p
             WHERE p.Branch_Code = s.Code AND p.Status = 0
-              AND ($1 IS NULL OR p.LogTime >= $1) AND ($2 IS NULL OR p.LogTime < $2::date + 1)
+              AND InPeriod(p.LogTime, $1, $2)
               AND InList($3, p.CarTypeId::text) AND InList($4, p.AgentId::text))
     FROM Sites s WHERE InList($5, s.Code)
     ORDER BY s.Code
@@ -141,7 +146,7 @@ CREATE FUNCTION Sp_GetCarParkTimUse(Start_Date timestamp DEFAULT NULL, End_Date 
     AgentCodes text DEFAULT NULL, CarTyps text DEFAULT NULL, User_Id integer DEFAULT NULL)
 RETURNS SETOF View_CarVisits LANGUAGE sql STABLE AS $$
     SELECT v.* FROM View_CarVisits v
-    WHERE ($1 IS NULL OR v.EntryTime >= $1) AND ($2 IS NULL OR v.EntryTime < $2::date + 1)
+    WHERE InPeriod(v.EntryTime, $1, $2)
       AND InList($3, v.Branch_Code) AND InList($6, v.AgentId::text) AND InList($7, v.CarTypeId::text)
     ORDER BY CASE WHEN $4 = 'Y' THEN -v.Minutes ELSE v.Minutes END, v.EntryTime
     LIMIT $5
@@ -151,7 +156,7 @@ CREATE FUNCTION Sp_GetCarParkTimUseCompare(Start_Date timestamp DEFAULT NULL, En
     BrachCodes text DEFAULT NULL, MaxFlag text DEFAULT 'Y', User_Id integer DEFAULT NULL)
 RETURNS SETOF View_CarVisits LANGUAGE sql STABLE AS $$
     SELECT DISTINCT ON (v.Branch_Code) v.* FROM View_CarVisits v
-    WHERE ($1 IS NULL OR v.EntryTime >= $1) AND ($2 IS NULL OR v.EntryTime < $2::date + 1)
+    WHERE InPeriod(v.EntryTime, $1, $2)
       AND InList($3, v.Branch_Code)
     ORDER BY v.Branch_Code, CASE WHEN $4 = 'Y' THEN -v.Minutes ELSE v.Minutes END, v.EntryTime
 $$;
@@ -162,7 +167,7 @@ RETURNS TABLE (User_Code varchar, UserName varchar, Display varchar, SessionId v
 LANGUAGE sql STABLE AS $$
     SELECT u.Code, u.UserName, u.Display, g.SessionId, g.IpAddress, g.LoginTime
     FROM UserLogins g JOIN MUsers u ON u.Id = g.UserId
-    WHERE ($1 IS NULL OR g.LoginTime >= $1) AND ($2 IS NULL OR g.LoginTime < $2::date + 1)
+    WHERE InPeriod(g.LoginTime, $1, $2)
     ORDER BY g.LoginTime
 $$;
 

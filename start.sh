@@ -46,7 +46,7 @@ nohup dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14330 \
     > "$run/sqlserver.log" 2>&1 &
 echo $! > "$run/sqlserver.pid"
 
-MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:9000 /maxconns=1 /maxreqs=1 \
+MONO_IOMAP=all nohup fastcgi-mono-server4 /applications=/:"$root/src" /socket=tcp:127.0.0.1:9000 \
     > "$run/fastcgi.log" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 

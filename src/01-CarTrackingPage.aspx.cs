@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using CrystalDecisions.CrystalReports.Engine;
@@ -101,13 +102,13 @@ namespace EllaBex
 
         /// <summary>
         /// Builds the tracking report from the hidden-field filters and shows it in the in-page
-        /// viewer. Any exception is swallowed, leaving the previous report shown.
+        /// viewer. On an exception the previous report stays shown and the error is shown to the user.
         /// </summary>
         private void CreateReport()
         {
+            ReportDocument doc = new ReportDocument();
             try
             {
-                ReportDocument doc = new ReportDocument();
                 doc.Load(Server.MapPath("~/Report/CarParkTrackingReport.rpt"));
                 DataSet tblData = new DataSet();
                 Control jqxDateTimeInputStart = this.FindControl("jqxDateTimeInputStart");
@@ -169,6 +170,7 @@ namespace EllaBex
 
                 tblData = MDataContext.Instance.TakeData("SP_GetCarParkTracking", "ViewCarParkTracking", Parameters, System.Data.CommandType.StoredProcedure);
                 doc.SetDataSource(tblData);
+                (Session["CarRegister_Document"] as ReportDocument)?.Close();
                 // Kept in session so Page_Load can reattach it on later postbacks.
                 Session["CarRegister_Document"] = doc;
                 CrystalReportViewer1.ReportSource = doc;
@@ -176,8 +178,10 @@ namespace EllaBex
                 // a partial postback.
                 UpdatePanel1.Update();
             }
-            catch
+            catch (Exception ex)
             {
+                doc.Close();
+                ScriptManager.RegisterStartupScript(Page, typeof(Page), "ReportError", "alert(" + HttpUtility.JavaScriptStringEncode("The report could not be created: " + ex.Message, true) + ");", true);
                 return;
             }
         }

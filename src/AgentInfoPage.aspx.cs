@@ -31,14 +31,14 @@ namespace EllaBex
         }
 
         /// <summary>
-        /// Builds the user list report. Any failure is swallowed, so the viewer stays empty and no
-        /// error is shown.
+        /// Builds the user list report. On a failure the viewer stays empty and the error is
+        /// shown to the user.
         /// </summary>
         private void CreateReport()
         {
+            ReportDocument reportDocument1 = new ReportDocument();
             try
             {
-                ReportDocument reportDocument1 = new ReportDocument();
 
                 reportDocument1.Load(Server.MapPath("~/Report/UserInfoReport.rpt"));
 
@@ -50,6 +50,7 @@ namespace EllaBex
 
                 reportDocument1.SetDataSource(reportDataset);
 
+                (Session["CarRegister_Document"] as ReportDocument)?.Close();
                 // Stored under the shared key that Page_Load rebinds on later postbacks.
                 Session["CarRegister_Document"] = reportDocument1;
                 this.CrystalReportViewer1.ReportSource = reportDocument1;
@@ -57,8 +58,10 @@ namespace EllaBex
                 // Only the update panel refreshes, so the viewer must sit inside UpdatePanel1.
                 this.UpdatePanel1.Update();
             }
-            catch
+            catch (Exception ex)
             {
+                reportDocument1.Close();
+                ScriptManager.RegisterStartupScript(Page, typeof(Page), "ReportError", "alert(" + HttpUtility.JavaScriptStringEncode("The report could not be created: " + ex.Message, true) + ");", true);
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Web;
 using System.Web.UI;
 using CrystalDecisions.CrystalReports.Engine;
 using System.Data;
@@ -23,13 +24,13 @@ namespace EllaBex
 
         /// <summary>
         /// Builds the parking frequency report as a table (selected value "0") or a chart (any
-        /// other value), then opens it in ReportViewer.aspx. Errors are swallowed.
+        /// other value), then opens it in ReportViewer.aspx. Errors are shown to the user.
         /// </summary>
         private void CreateReport()
         {
+            ReportDocument reportDocument1 = new ReportDocument();
             try
             {
-                ReportDocument reportDocument1 = new ReportDocument();
 
                 if (RadioButtonList1.SelectedValue == "0")
                 {
@@ -71,7 +72,7 @@ namespace EllaBex
                 }
 
                 // Unlike Report_3_1, there is no fallback here, so a bad date aborts the report
-                // without any message.
+                // with an error message.
                 BeginDate = DateTime.Parse(hdDateBegin.Value, cultureInfo);
                 EndDate = DateTime.Parse(hdDateEnd.Value, cultureInfo);
 
@@ -93,11 +94,14 @@ namespace EllaBex
                 reportDocument1.SetParameterValue("reportBranch", hdUseAllBranch.Value.ToLower().Equals("true") ? "ทั้งหมด" : SelectBranch);
                 reportDocument1.SetParameterValue("reportCarType", ctname);
 
+                (Session["CarRegister_Document"] as ReportDocument)?.Close();
                 Session["CarRegister_Document"] = reportDocument1;
                 ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "OpenWindow", "window.open('ReportViewer.aspx?Param=CarRegister_Document');", true);
             }
-            catch
+            catch (Exception ex)
             {
+                reportDocument1.Close();
+                ScriptManager.RegisterStartupScript(Page, typeof(Page), "ReportError", "alert(" + HttpUtility.JavaScriptStringEncode("The report could not be created: " + ex.Message, true) + ");", true);
             }
 
         }

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using CrystalDecisions.CrystalReports.Engine;
 using Newtonsoft.Json;
+using System.Web;
 using System.Web.UI;
 using SOSSData;
 
@@ -60,8 +61,8 @@ namespace EllaBex
         private void CreateReport()
         {
 
-            try{
             var document = new ReportDocument();
+            try{
 
             document.Load(Server.MapPath("~/Report/3_3/ViewCarParkTimeUse.rpt"));
 
@@ -129,13 +130,16 @@ namespace EllaBex
             document.SetParameterValue("reportCarType", carTyp_Text);
             #endregion
 
+            (Session["CarRegister_Document"] as ReportDocument)?.Close();
             Session["CarRegister_Document"] = document;
             ScriptManager.RegisterStartupScript(Page, typeof(Page), "OpenWindow", "window.open('ReportViewer.aspx?Param=CarRegister_Document');", true);
 
 
             }
-            catch
+            catch (Exception ex)
             {
+                document.Close();
+                ScriptManager.RegisterStartupScript(Page, typeof(Page), "ReportError", "alert(" + HttpUtility.JavaScriptStringEncode("The report could not be created: " + ex.Message, true) + ");", true);
             }
 
         }

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using CrystalDecisions.CrystalReports.Engine;
 using Newtonsoft.Json;
+using System.Web;
 using System.Web.UI;
 
 namespace EllaBex
@@ -42,8 +43,8 @@ namespace EllaBex
         private void CreateReport()
         {
 
-            try{
             var document = new ReportDocument();
+            try{
 
             document.Load(Server.MapPath("~/Report/ViewGraphCarUseTimeCompare.rpt"));
 
@@ -89,13 +90,17 @@ namespace EllaBex
 
             #endregion
 
+            (Session["CarRegister_Document"] as ReportDocument)?.Close();
             Session["CarRegister_Document"] = document;
             this.CrystalReportViewer1.ReportSource = document;
 
             UpdatePanel1.Update();
                  }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                document.Close();
+                ScriptManager.RegisterStartupScript(Page, typeof(Page), "ReportError", "alert(" + HttpUtility.JavaScriptStringEncode("The report could not be created: " + ex.Message, true) + ");", true);
+            }
         }
         protected void btn_CreateReport_Click(object sender, EventArgs e)
         {

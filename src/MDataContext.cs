@@ -8,6 +8,7 @@ namespace EllaBex
 {
     public class MDataContext : SOSSDataContext
     {
+        [System.ThreadStatic]
         static MDataContext _instance;
 
         public static MDataContext Instance
@@ -37,11 +38,11 @@ namespace EllaBex
                     {
                         if (obj.Value == null)
                         {
-                            commandSql.Parameters.AddWithValue(obj.Key, null);
+                            commandSql.Parameters.AddWithValue(obj.Key, System.DBNull.Value);
                         }
                         else if (obj.Value == (object)string.Empty)
                         {
-                            commandSql.Parameters.AddWithValue(obj.Key, null);
+                            commandSql.Parameters.AddWithValue(obj.Key, System.DBNull.Value);
                         }
                         else
                         {
@@ -69,7 +70,7 @@ namespace EllaBex
             }
             catch
             {
-                return new DataSet("name");
+                throw;
             }
 
         }

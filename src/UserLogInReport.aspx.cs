@@ -34,14 +34,14 @@ namespace EllaBex
         }
 
         /// <summary>
-        /// Builds the login report for the chosen date range. A bad date string throws and is
-        /// swallowed, so nothing is shown.
+        /// Builds the login report for the chosen date range. A bad date string throws, and the
+        /// error is shown instead of a report.
         /// </summary>
         private void CreateReport()
         {
+            ReportDocument reportDocument1 = new ReportDocument();
             try
             {
-                ReportDocument reportDocument1 = new ReportDocument();
 
                 reportDocument1.Load(Server.MapPath("~/Report/UserLogInReport.rpt"));
 
@@ -66,13 +66,16 @@ namespace EllaBex
 
                 reportDocument1.SetDataSource(reportDataset);
 
+                (Session["CarRegister_Document"] as ReportDocument)?.Close();
                 Session["CarRegister_Document"] = reportDocument1;
                 this.CrystalReportViewer1.ReportSource = reportDocument1;
 
                 this.UpdatePanel1.Update();
             }
-            catch
+            catch (Exception ex)
             {
+                reportDocument1.Close();
+                ScriptManager.RegisterStartupScript(Page, typeof(Page), "ReportError", "alert(" + HttpUtility.JavaScriptStringEncode("The report could not be created: " + ex.Message, true) + ");", true);
             }
         }
 

@@ -7,8 +7,8 @@ using System.Text.RegularExpressions;
 namespace SOSSData
 {
     /// <summary>
-    /// The car park database. Object tracking is off: one context lives for the whole
-    /// application, so its identity cache would hand back rows changed since they were first read.
+    /// The car park database. Object tracking is off: one context lives on for each of the
+    /// server's threads, so its identity cache would hand back rows changed since they were first read.
     /// </summary>
     public class SOSSDataContext : DataContext
     {

@@ -35,5 +35,13 @@ namespace CrystalDecisions.CrystalReports.Engine
             parameters.RemoveAll(p => p.Key == name);
             parameters.Add(new KeyValuePair<string, object>(name, val));
         }
+
+        /// <summary>Lets go of what the report holds.</summary>
+        public void Close()
+        {
+            FileName = null;
+            DataSource = null;
+            parameters.Clear();
+        }
     }
 }

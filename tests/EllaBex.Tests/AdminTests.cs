@@ -113,5 +113,8 @@ public class AdminTests
 
         var sessions = browser.Rows.Where(r => r[1] == name).Select(r => r[3]);
         Assert.Equal(new[] { "S2031-05-10 00:00", "S2031-05-11 23:30" }, sessions);
+
+        browser.CreateReport(new() { ["hdDateBegin"] = "not a date", ["hdDateEnd"] = "11/05/2031" });
+        Assert.Contains("The report could not be created", browser.Html);
     }
 }

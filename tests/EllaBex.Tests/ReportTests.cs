@@ -52,6 +52,16 @@ public class ReportTests
     }
 
     [Fact]
+    public void EntryExitLog_RequestsAtTheSameTimeEachGetTheirRows()
+    {
+        var runs = Enumerable.Range(0, 4).Select(_ => Task.Run(() => Enumerable.Range(0, 5)
+            .Select(_ => Browser.SignedIn().Get("Report_3_6.aspx").CreateReport(Filters("01/03/2030", "02/03/2030", branches: "T1", statuses: "0")).Viewer().Rows.Count)
+            .ToList())).ToArray();
+
+        Assert.All(runs.SelectMany(run => run.Result), count => Assert.Equal(3, count));
+    }
+
+    [Fact]
     public void EntryExitLog_LicenceDigitsAgentsAndStatusCaptions()
     {
         var browser = Browser.SignedIn().Get("Report3_8.aspx");
@@ -138,6 +148,14 @@ public class ReportTests
         Assert.Contains("มากที่สุด 2", longest.Parameter("sossTitle"));
         Assert.Equal(new[] { "T222" }, shortest.Column("licensenumber"));
         Assert.Contains("น้อยที่สุด 1", shortest.Parameter("sossTitle"));
+
+        foreach (var rowCount in new[] { "many", "-1" })
+        {
+            filters["TextBox1"] = rowCount;
+            var failed = Browser.SignedIn().Get("CarParkUseTimePage.aspx?RptTyp=0").CreateReport(filters);
+            Assert.Contains("The report could not be created", failed.Html);
+            Assert.DoesNotContain("window.open", failed.Html);
+        }
     }
 
     [Fact]

@@ -69,13 +69,13 @@ namespace EllaBex
 
         /// <summary>
         /// Builds the in/out report and opens it in a new window through ReportViewer.aspx, which
-        /// reads the document from session. Any exception is swallowed and nothing opens.
+        /// reads the document from session. Any exception is shown and nothing opens.
         /// </summary>
         private void CreateReport()
         {
+            ReportDocument doc = new ReportDocument();
             try
             {
-                ReportDocument doc = new ReportDocument();
                 doc.Load(Server.MapPath("~/Report/3_1/ReportCarInOutV2.rpt"));
                 DataSet tblData = new DataSet();
 
@@ -140,7 +140,7 @@ namespace EllaBex
                 }
 
                 // Unlike the tracking page, both dates are always required here; a value that
-                // cannot be parsed throws and is swallowed below.
+                // cannot be parsed throws and is shown below.
                 beginDate = DateTime.Parse(hdDateBegin.Value, culture);
                 endDate = DateTime.Parse(hdDateEnd.Value, culture);
 
@@ -168,6 +168,7 @@ namespace EllaBex
                 doc.SetParameterValue("reportCarType", CarTypeName); //ประเภทรถยนต์
                 doc.SetParameterValue("reportCarStatus", StatusName);
 
+                (Session["CarRegister_Document"] as ReportDocument)?.Close();
                 // Uses the same session key as the tracking page, so the latest report built on
                 // either page replaces the other.
                 Session["CarRegister_Document"] = doc;
@@ -176,8 +177,10 @@ namespace EllaBex
                 // session key name as Param.
                 ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "OpenWindow", "window.open('ReportViewer.aspx?Param=CarRegister_Document');", true);
             }
-            catch
+            catch (Exception ex)
             {
+                doc.Close();
+                ScriptManager.RegisterStartupScript(Page, typeof(Page), "ReportError", "alert(" + HttpUtility.JavaScriptStringEncode("The report could not be created: " + ex.Message, true) + ");", true);
                 return;
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Web;
 using System.Web.UI;
 using CrystalDecisions.CrystalReports.Engine;
 using System.Data;
@@ -38,13 +39,13 @@ namespace EllaBex
 
         /// <summary>
         /// Builds the entry/exit log report and opens it through ReportViewer.aspx in a new window.
-        /// Any error is swallowed.
+        /// Any error is shown to the user instead.
         /// </summary>
         private void CreateReport()
         {
+            ReportDocument reportDocument1 = new ReportDocument();
             try
             {
-                ReportDocument reportDocument1 = new ReportDocument();
 
                 reportDocument1.Load(Server.MapPath("~/Report/3_1/ReportCarInOutV2.rpt"));
 
@@ -159,12 +160,15 @@ namespace EllaBex
                 reportDocument1.SetParameterValue("reportCarType", ctname);
                 reportDocument1.SetParameterValue("reportCarStatus", txtstatus);
 
+                (Session["CarRegister_Document"] as ReportDocument)?.Close();
                 Session["CarRegister_Document"] = reportDocument1;
                 // The query string names the session key the viewer page reads the report from.
                 ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "OpenWindow", "window.open('ReportViewer.aspx?Param=CarRegister_Document');", true);
             }
-            catch
+            catch (Exception ex)
             {
+                reportDocument1.Close();
+                ScriptManager.RegisterStartupScript(Page, typeof(Page), "ReportError", "alert(" + HttpUtility.JavaScriptStringEncode("The report could not be created: " + ex.Message, true) + ");", true);
             }
 
         }

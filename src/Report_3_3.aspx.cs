@@ -85,9 +85,9 @@ namespace EllaBex
 
         private void CreateReport()
         {
+            var document = new ReportDocument();
             try
             {
-                var document = new ReportDocument();
                 document.Load(Server.MapPath("~/Report/3_1/ReportCarInOutV2.rpt"));
                 DataSet reportDs = new DataSet();
                 Dictionary<string, object> props = new Dictionary<string, object>();
@@ -150,7 +150,7 @@ namespace EllaBex
 
 
                 // Parsing expects the en-GB form written by InitFilterData. Any exception here
-                // ends in the empty catch, so no viewer window opens.
+                // ends in the catch, which shows the error, and no viewer window opens.
                 beginDate = DateTime.Parse(hdDateBegin.Value, targetDateFormat);
                 endDate = DateTime.Parse(hdDateEnd.Value, targetDateFormat);
                 // These keys are the stored procedure's parameter names and must match them
@@ -174,6 +174,7 @@ namespace EllaBex
                 document.SetParameterValue("reportCarType", carTypStr);
                 document.SetParameterValue("reportCarStatus", statusStr);
 
+                (Session["CarRegister_Document"] as ReportDocument)?.Close();
                 // Stored under the same key the viewer URL passes as Param, so the two strings
                 // must stay equal.
                 Session["CarRegister_Document"] = document;
@@ -182,8 +183,10 @@ namespace EllaBex
                 // the viewer in a new window.
                 ScriptManager.RegisterStartupScript(this.Page, typeof(Page), "OpenWindow", "window.open('ReportViewer.aspx?Param=CarRegister_Document');", true);
             }
-            catch
+            catch (Exception ex)
             {
+                document.Close();
+                ScriptManager.RegisterStartupScript(Page, typeof(Page), "ReportError", "alert(" + HttpUtility.JavaScriptStringEncode("The report could not be created: " + ex.Message, true) + ");", true);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Data;
@@ -56,13 +57,13 @@ namespace EllaBex
 
         /// <summary>
         /// Builds the report, stores it in session and opens the viewer. Any exception, such as an
-        /// unparsable date or a data error, leaves no report and opens no window.
+        /// unparsable date or a data error, shows the error, leaves no report and opens no window.
         /// </summary>
         private void CreateReport()
         {
+            ReportDocument cryRpt = new ReportDocument();
             try
             {
-                ReportDocument cryRpt = new ReportDocument();
                 cryRpt.Load(Server.MapPath("~/Report/3_1/ReportCarInOutV2.rpt"));
 
                 DataSet ds = new DataSet();
@@ -152,15 +153,17 @@ namespace EllaBex
                 cryRpt.SetParameterValue("reportCarType", reportCarType);
                 cryRpt.SetParameterValue("reportCarStatus", reportCarStatus);
 
+                (this.Session["CarRegister_Document"] as ReportDocument)?.Close();
                 // The key must equal the Param value in the viewer URL below.
                 this.Session["CarRegister_Document"] = cryRpt;
                 // Registered through ScriptManager so the script also runs after an UpdatePanel
                 // partial postback.
                 ScriptManager.RegisterStartupScript(Page, typeof(Page), "OpenWindow", "window.open('ReportViewer.aspx?Param=CarRegister_Document');", true);
             }
-            catch
+            catch (Exception ex)
             {
-
+                cryRpt.Close();
+                ScriptManager.RegisterStartupScript(Page, typeof(Page), "ReportError", "alert(" + HttpUtility.JavaScriptStringEncode("The report could not be created: " + ex.Message, true) + ");", true);
             }
         }
 

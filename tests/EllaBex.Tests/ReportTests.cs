@@ -82,11 +82,13 @@ public class ReportTests
         Database.Scalar("INSERT INTO ParkingLogs (LicenseNumber, SiteCode, Status, LogTime) VALUES ('T111', 'T2', 0, current_date + interval '1 minute')");
 
         var report = Browser.SignedIn().Get("Report_3_1.aspx").CreateReport(Filters("not a date", "nor this", branches: "T2")).Viewer();
-        var other = Browser.SignedIn().Get("Report_3_4.aspx").CreateReport(Filters("not a date", "02/03/2030"));
+        var others = new[] { "Report_3_4.aspx", "Report_3_6.aspx", "Report_3_7.aspx", "Report_3_9.aspx" }
+            .Select(page => Browser.SignedIn().Get(page).CreateReport(Filters("not a date", "02/03/2030")).Html).ToList();
 
         Assert.Equal(DateTime.Today.ToString("dd/MM/yyyy 00:00:00"), report.Parameter("reportEndDate"));
         Assert.Contains("T111 " + DateTime.Today.ToString("dd/MM/yyyy") + " 00:01", Times(report));
-        Assert.DoesNotContain("window.open", other.Html);
+        Assert.All(others, html => Assert.DoesNotContain("window.open", html));
+        Assert.All(others, html => Assert.Contains("The report could not be created", html));
     }
 
     [Fact]

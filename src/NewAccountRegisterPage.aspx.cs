@@ -64,7 +64,7 @@ public partial class NewAccountRegisterPage : System.Web.UI.Page
             return true;
         }
 
-        if (MDataContext.Instance.IskUserNameDupicate(userName))
+        if (MDataContext.Instance.IsUserNameDuplicate(userName))
         {
             InvalidUserNameOrPasswordMessage.Text = "That account already exists. Please select an different account name.";
             InvalidUserNameOrPasswordMessage.Visible = true;

@@ -86,7 +86,7 @@ namespace SOSSData
             }
         }
 
-        public bool IskUserNameDupicate(string userName)
+        public bool IsUserNameDuplicate(string userName)
         {
             return MUsers.Where(u => u.UserName == userName).FirstOrDefault() != null;
         }

@@ -24,7 +24,7 @@ namespace EllaBex
             {
                 Session["user_authen"] = null;
                 Session["user_typ"] = null;
-                Session["user_dispaly"] = null;
+                Session["user_display"] = null;
                 Session["user_level"] = null;
                 Session["userAuthentication"] = null;
                 FormsAuthentication.SignOut();
@@ -52,7 +52,7 @@ namespace EllaBex
             Session["user_typ"] = (from b in MDataContext.Instance.MLevels
                                    where b.Id == authen.Level
                                    select b).FirstOrDefault().Name;
-            Session["user_dispaly"] = "ผู้ใช้งาน ทดสอบ";
+            Session["user_display"] = "ผู้ใช้งาน ทดสอบ";
             Session["user_level"] = authen.Level;
             Session["userAuthentication"] = authen.Display;
             Session.Timeout = 60;

@@ -67,7 +67,7 @@ namespace EllaBex
 
                 Session["user_authen"] = null;
                 Session["user_typ"] = null;
-                Session["user_dispaly"] = null;
+                Session["user_display"] = null;
                 Session["user_level"] = null;
                 Session["userAuthentication"] = null;
                 Session.Clear();
@@ -78,7 +78,7 @@ namespace EllaBex
             { }
         }
 
-        public static void CreateTicket(MUser newUser, bool persistantCookie)
+        public static void CreateTicket(MUser newUser, bool persistentCookie)
         {
 
         string _roles = "users";
@@ -99,14 +99,14 @@ namespace EllaBex
           newUser.UserName,    // user_name
           DateTime.Now,  // created
           DateTime.Now.AddMinutes(30), // expires in 30 minutes
-          persistantCookie,  // persistent & store in cookie
+          persistentCookie,  // persistent & store in cookie
           _roles,
           FormsAuthentication.FormsCookiePath);
         // Encrypt the ticket before storing it in a cookie.
         string encryptedTicket = FormsAuthentication.Encrypt(authTicket);
         HttpCookie ticketCookie = new
           HttpCookie(FormsAuthentication.FormsCookieName, encryptedTicket);
-        // Check if we need a persistant cookie
+        // Check if we need a persistent cookie
         if (authTicket.IsPersistent)
         {
             ticketCookie.Expires = authTicket.Expiration;

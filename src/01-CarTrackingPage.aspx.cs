@@ -111,8 +111,6 @@ namespace EllaBex
             {
                 doc.Load(Server.MapPath("~/Report/CarParkTrackingReport.rpt"));
                 DataSet tblData = new DataSet();
-                Control jqxDateTimeInputStart = this.FindControl("jqxDateTimeInputStart");
-                Control jqxDateTimeInputEnd = this.FindControl("jqxDateTimeInputEnd");
 
                 Dictionary<string, object> Parameters = new Dictionary<string, object>();
 

@@ -29,9 +29,9 @@ namespace EllaBex
             TextBox1.Text = "10";
             
             Session["CarRegister_Document"] = null;
-            var languageusing = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
+            var culture = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
 
-            hdDateBegin.Value = DateTime.Today.ToString(languageusing);
+            hdDateBegin.Value = DateTime.Today.ToString(culture);
 
             #region agents
 
@@ -68,11 +68,10 @@ namespace EllaBex
 
             var dataSet = new DataSet();
 
-            FindControl("jqxDateTimeInputStart");
 
             var dateRange = new Dictionary<string, object>();
-            var languageusing = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
-            var startDate = DateTime.Parse(hdDateBegin.Value,languageusing);
+            var culture = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
+            var startDate = DateTime.Parse(hdDateBegin.Value,culture);
 
 
 

@@ -16,9 +16,9 @@ namespace EllaBex
             if (!IsPostBack)
             {
                 Session["CarRegister_Document"] = null;
-                var languageusing = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
-                hdDateBegin.Value = DateTime.Today.ToString(languageusing);
-                hdDateEnd.Value = DateTime.Today.ToString(languageusing);
+                var culture = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
+                hdDateBegin.Value = DateTime.Today.ToString(culture);
+                hdDateEnd.Value = DateTime.Today.ToString(culture);
                 hdReportTyp.Value = Request.QueryString["RptTyp"].ToString();
 
             }
@@ -51,13 +51,10 @@ namespace EllaBex
             var dataSet = new DataSet();
 
 
-            FindControl("jqxDateTimeInputStart");
-            FindControl("jqxDateTimeInputEnd");
-
             var dateRange = new Dictionary<string, object>();
-            var languageusing = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
-            var startDate = DateTime.Parse(hdDateBegin.Value,languageusing);
-            var endDate = DateTime.Parse(hdDateEnd.Value, languageusing);
+            var culture = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
+            var startDate = DateTime.Parse(hdDateBegin.Value,culture);
+            var endDate = DateTime.Parse(hdDateEnd.Value, culture);
 
 
             dateRange.Add("@Start_Date", startDate);

@@ -10,7 +10,6 @@ namespace EllaBex
     {
         protected override void OnInit(EventArgs e)
         {
-           var languageusing = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
             base.OnInit(e);
         }
 

@@ -37,9 +37,9 @@ namespace EllaBex
             // The dates are written in en-GB form (day first) because CreateReport parses them
             // back with the same culture. If either side changed culture, a date like 03/04 would
             // flip its day and month.
-            CultureInfo CItore = CultureInfo.GetCultureInfo("En-Gb");
-            this.hdDateBegin.Value = DateTime.Today.ToString(CItore);
-            this.hdDateEnd.Value = DateTime.Today.ToString(CItore);
+            CultureInfo culture = CultureInfo.GetCultureInfo("En-Gb");
+            this.hdDateBegin.Value = DateTime.Today.ToString(culture);
+            this.hdDateEnd.Value = DateTime.Today.ToString(culture);
 
             // Each list goes to the client as JSON [{value, text}] for the filter pickers. Agents
             // and car types use Id as the value, while sites use Code.
@@ -70,7 +70,7 @@ namespace EllaBex
 
                 DataSet ds = new DataSet();
                 Dictionary<string, object> dicParam = new Dictionary<string, object>();
-                CultureInfo CItore = CultureInfo.GetCultureInfo("En-Gb");
+                CultureInfo culture = CultureInfo.GetCultureInfo("En-Gb");
 
                 DateTime? beginDate = null;
                 DateTime? endDate = null;
@@ -132,8 +132,8 @@ namespace EllaBex
                 }
 
                 // Throws FormatException on text that is not an en-GB date.
-                beginDate = DateTime.Parse(hdDateBegin.Value, CItore);
-                endDate = DateTime.Parse(hdDateEnd.Value, CItore);
+                beginDate = DateTime.Parse(hdDateBegin.Value, culture);
+                endDate = DateTime.Parse(hdDateEnd.Value, culture);
 
                 dicParam.Add("@Start_Date", beginDate);
                 dicParam.Add("@End_Date", endDate);

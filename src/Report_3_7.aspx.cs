@@ -36,9 +36,9 @@ namespace EllaBex
             // The en-GB format here must match the culture used by DateTime.Parse in CreateReport,
             // otherwise day and month swap. For example, 03/04 would be read as 3 April or 4 March
             // depending on culture.
-            CultureInfo CItore = CultureInfo.GetCultureInfo("En-Gb");
-            this.hdDateBegin.Value = DateTime.Today.ToString(CItore);
-            this.hdDateEnd.Value = DateTime.Today.ToString(CItore);
+            CultureInfo culture = CultureInfo.GetCultureInfo("En-Gb");
+            this.hdDateBegin.Value = DateTime.Today.ToString(culture);
+            this.hdDateEnd.Value = DateTime.Today.ToString(culture);
 
             // Each list is sent as JSON [{value, text}] for the client pickers. Sites use Code as
             // the value, while the others use Id.
@@ -68,7 +68,7 @@ namespace EllaBex
 
                 DataSet ds = new DataSet();
                 Dictionary<string, object> dicParam = new Dictionary<string, object>();
-                CultureInfo CItore = CultureInfo.GetCultureInfo("En-Gb");
+                CultureInfo culture = CultureInfo.GetCultureInfo("En-Gb");
 
                 DateTime? beginDate = null;
                 DateTime? endDate = null;
@@ -129,8 +129,8 @@ namespace EllaBex
                 }
 
                 // Throws FormatException for text that is not an en-GB date.
-                beginDate = DateTime.Parse(hdDateBegin.Value, CItore);
-                endDate = DateTime.Parse(hdDateEnd.Value, CItore);
+                beginDate = DateTime.Parse(hdDateBegin.Value, culture);
+                endDate = DateTime.Parse(hdDateEnd.Value, culture);
 
                 dicParam.Add("@Start_Date", beginDate);
                 dicParam.Add("@End_Date", endDate);

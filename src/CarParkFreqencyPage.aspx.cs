@@ -56,9 +56,9 @@ namespace EllaBex
 
                 // An empty string tells the stored procedure not to filter. Otherwise these are
                 // comma-joined ids or codes.
-                CarTyps = hdUseAllCarTyp.Value.ToLower().Equals("true") == true ? "" : hdCarTypList.Value;
-                SelectAgents = hdUseAllAgent.Value.ToLower().Equals("true") == true ? "" : hdSelectAgents.Value;
-                SelectBranch =  hdUseAllBranch.Value.ToLower().Equals("true") == true ? "" : hdBranchList.Value;
+                CarTyps = hdUseAllCarTyp.Value.ToLower().Equals("true") ? "" : hdCarTypList.Value;
+                SelectAgents = hdUseAllAgent.Value.ToLower().Equals("true") ? "" : hdSelectAgents.Value;
+                SelectBranch =  hdUseAllBranch.Value.ToLower().Equals("true") ? "" : hdBranchList.Value;
 
                 string ctname = "ทั้งหมด";
 
@@ -130,28 +130,28 @@ namespace EllaBex
 
             var Agents = MDataContext.Instance.GetAgents();
 
-            var SSs = Agents.Select(rw => new { Key = rw.Id, Value = rw.Name }).ToList();
+            var agentList = Agents.Select(rw => new { Key = rw.Id, Value = rw.Name }).ToList();
 
-            string JSSon = Newtonsoft.Json.JsonConvert.SerializeObject(SSs);
+            var json = Newtonsoft.Json.JsonConvert.SerializeObject(agentList);
 
-            hdTempAgentList.Value = JSSon;
+            hdTempAgentList.Value = json;
 
             var Sites = MDataContext.Instance.GetSites();
 
             // Sites are keyed by Code so the posted branch list carries codes, not ids.
-            var SSs2 = Sites.Select(rw => new { Key = rw.Code, Value = rw.Name }).ToList();
+            var branchList = Sites.Select(rw => new { Key = rw.Code, Value = rw.Name }).ToList();
 
-            JSSon = Newtonsoft.Json.JsonConvert.SerializeObject(SSs2);
+            json = Newtonsoft.Json.JsonConvert.SerializeObject(branchList);
 
-            hfdTempBrnList.Value = JSSon;
+            hfdTempBrnList.Value = json;
 
             var CarTyp = MDataContext.Instance.GetCarTyps();
 
-            var SSs3 = CarTyp.Select(rw => new { Key = rw.Id, Value = rw.Name }).ToList();
+            var carTypList = CarTyp.Select(rw => new { Key = rw.Id, Value = rw.Name }).ToList();
 
-            JSSon = Newtonsoft.Json.JsonConvert.SerializeObject(SSs3);
+            json = Newtonsoft.Json.JsonConvert.SerializeObject(carTypList);
 
-            hdTempCarTyp.Value = JSSon;
+            hdTempCarTyp.Value = json;
         }
     }
 }

@@ -69,10 +69,10 @@ namespace EllaBex
                 CarLicenseDigit = txtCarLicenseDigit.Text;
                 // An empty string means "all" to the stored procedure. Otherwise the hidden field
                 // holds a comma-joined id list.
-                CarTyps = hdUseAllCarTyp.Value.ToLower().Equals("true") == true ? "" : hdCarTypList.Value;
-                SelectAgents = hdUseAllAgent.Value.ToLower().Equals("true") == true ? "" : hdSelectAgents.Value;
-                SelectBranch = hdUseAllBranch.Value.ToLower().Equals("true") == true ? "" : hdBranchList.Value;
-                ReportCarStatus = hdUseAllStatus.Value.ToLower().Equals("true") == true ? "" : hdReportStatus.Value;
+                CarTyps = hdUseAllCarTyp.Value.ToLower().Equals("true") ? "" : hdCarTypList.Value;
+                SelectAgents = hdUseAllAgent.Value.ToLower().Equals("true") ? "" : hdSelectAgents.Value;
+                SelectBranch = hdUseAllBranch.Value.ToLower().Equals("true") ? "" : hdBranchList.Value;
+                ReportCarStatus = hdUseAllStatus.Value.ToLower().Equals("true") ? "" : hdReportStatus.Value;
 
                 // The Thai label meaning "all" is shown when a filter is not narrowed.
                 string txtstatus = "ทั้งหมด";
@@ -86,23 +86,23 @@ namespace EllaBex
                     txtstatus = "";
 
                     // Duplicates are dropped so each status is listed once.
-                    var statuss = ReportCarStatus.Split(',').Distinct();
-                    string sss = "";
-                    foreach(var st in statuss)
+                    var statuses = ReportCarStatus.Split(',').Distinct();
+                    string separator = "";
+                    foreach(var st in statuses)
                     {
                         if (st == "0")
                         {
-                            txtstatus += sss + "เข้า";
+                            txtstatus += separator + "เข้า";
                         }
                         else if (st == "1")
                         {
-                            txtstatus += sss + "ออก"; 
+                            txtstatus += separator + "ออก"; 
                         }
                         else if (st == "2")
                         {
-                            txtstatus += sss + "อื่นๆ";
+                            txtstatus += separator + "อื่นๆ";
                         }
-                        sss = ",";
+                        separator = ",";
                     }
                 }
 

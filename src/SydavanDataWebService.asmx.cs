@@ -28,11 +28,9 @@ namespace EllaBex
 
             // Ids go out as strings so the client can compare them with the comma-joined lists it
             // posts back.
-            var SSs = Result.Select(rw => new { Value = rw.Id.ToString(), Label = rw.Name }).ToList();
+            var items = Result.Select(rw => new { Value = rw.Id.ToString(), Label = rw.Name }).ToList();
 
-            string JSonString = Newtonsoft.Json.JsonConvert.SerializeObject(SSs);
-
-            return JSonString;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(items);
         }
 
         /// <summary>
@@ -44,11 +42,9 @@ namespace EllaBex
         {
             List<CarType> Result = MDataContext.Instance.GetCarTyps();
 
-            var SSs = Result.Select(rw => new { Value = rw.Id.ToString(), Label = rw.Name }).ToList();
+            var items = Result.Select(rw => new { Value = rw.Id.ToString(), Label = rw.Name }).ToList();
 
-            string JSonString = Newtonsoft.Json.JsonConvert.SerializeObject(SSs);
-
-            return JSonString;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(items);
         }
 
         /// <summary>
@@ -60,11 +56,9 @@ namespace EllaBex
         {
             List<Site> Result = MDataContext.Instance.GetSites();
 
-            var SSs = Result.Select(rw => new { Value = rw.Code.ToString(), Label = rw.Name }).ToList();
+            var items = Result.Select(rw => new { Value = rw.Code, Label = rw.Name }).ToList();
 
-            string JSonString = Newtonsoft.Json.JsonConvert.SerializeObject(SSs);
-
-            return JSonString;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(items);
         }
 
         /// <summary>
@@ -76,11 +70,9 @@ namespace EllaBex
         {
             List<State> Result = MDataContext.Instance.GetStates();
 
-            var SSs = Result.Select(rw => new { Value = rw.Code.ToString(), Label = rw.Name }).ToList();
+            var items = Result.Select(rw => new { Value = rw.Code, Label = rw.Name }).ToList();
 
-            string JSonString = Newtonsoft.Json.JsonConvert.SerializeObject(SSs);
-
-            return JSonString;
+            return Newtonsoft.Json.JsonConvert.SerializeObject(items);
         }
     }
 }

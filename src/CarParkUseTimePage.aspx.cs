@@ -69,7 +69,7 @@ namespace EllaBex
             var dataSet = new DataSet();
 
 
-            var dateRange = new Dictionary<string, object>();
+            var parameters = new Dictionary<string, object>();
             var culture = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
             var startDate = DateTime.Parse(hdDateBegin.Value,culture);
 
@@ -98,16 +98,16 @@ namespace EllaBex
 
             
 
-            dateRange.Add("@Start_Date", startDate);
-            dateRange.Add("@end_Date", startDate);
+            parameters.Add("@Start_Date", startDate);
+            parameters.Add("@end_Date", startDate);
 
-            dateRange.Add("@BrachCodes", brnTyp);
-            dateRange.Add("@MaxFlag", hdReportTyp.Value == "0" ? "Y" : "N");
-            dateRange.Add("@RowConut", int.Parse(TextBox1.Text));
-            dateRange.Add("@AgentCodes", agentTyp);
-            dateRange.Add("@CarTyps", carTyp);
+            parameters.Add("@BrachCodes", brnTyp);
+            parameters.Add("@MaxFlag", hdReportTyp.Value == "0" ? "Y" : "N");
+            parameters.Add("@RowConut", int.Parse(TextBox1.Text));
+            parameters.Add("@AgentCodes", agentTyp);
+            parameters.Add("@CarTyps", carTyp);
 
-            dataSet = MDataContext.Instance.TakeData("Sp_GetCarParkTimUse", "ViewCarUsingTime", dateRange,
+            dataSet = MDataContext.Instance.TakeData("Sp_GetCarParkTimUse", "ViewCarUsingTime", parameters,
                 CommandType.StoredProcedure);
 
             #region SETTING REPORT

@@ -51,25 +51,25 @@ namespace EllaBex
             var dataSet = new DataSet();
 
 
-            var dateRange = new Dictionary<string, object>();
+            var parameters = new Dictionary<string, object>();
             var culture = System.Globalization.CultureInfo.GetCultureInfo("En-Gb");
             var startDate = DateTime.Parse(hdDateBegin.Value,culture);
             var endDate = DateTime.Parse(hdDateEnd.Value, culture);
 
 
-            dateRange.Add("@Start_Date", startDate);
-            dateRange.Add("@End_Date", endDate);
+            parameters.Add("@Start_Date", startDate);
+            parameters.Add("@End_Date", endDate);
             if (hdUseAllBranch.Value.Equals("true"))
             {
-                dateRange.Add("@BrachCodes",  null);
+                parameters.Add("@BrachCodes",  null);
             }
             else
             {
-                dateRange.Add("@BrachCodes", checkedBranchItemsLogs.Value);
+                parameters.Add("@BrachCodes", checkedBranchItemsLogs.Value);
             }
 
-            dateRange.Add("@MaxFlag", hdReportTyp.Value == "0" ? "Y" : "N");
-            dataSet = MDataContext.Instance.TakeData("Sp_GetCarParkTimUseCompare", "ViewCarUsingTime", dateRange,
+            parameters.Add("@MaxFlag", hdReportTyp.Value == "0" ? "Y" : "N");
+            dataSet = MDataContext.Instance.TakeData("Sp_GetCarParkTimUseCompare", "ViewCarUsingTime", parameters,
                 CommandType.StoredProcedure);
 
             #region SETTING REPORT
@@ -77,11 +77,11 @@ namespace EllaBex
 
             if (hdReportTyp.Value == "0")
             {
-                document.SetParameterValue("sossTitle", string.Format("รายงานเปรียบเทียบรถขนส่งสินค้าที่ใช้เวลาในการเข้ารับสินค้ามากที่สุด"));
+                document.SetParameterValue("sossTitle", "รายงานเปรียบเทียบรถขนส่งสินค้าที่ใช้เวลาในการเข้ารับสินค้ามากที่สุด");
             }
             else
             {
-                document.SetParameterValue("sossTitle", string.Format("รายงานเปรียบเทียบรถขนส่งสินค้าที่ใช้เวลาในการเข้ารับสินค้าน้อยที่สุด"));
+                document.SetParameterValue("sossTitle", "รายงานเปรียบเทียบรถขนส่งสินค้าที่ใช้เวลาในการเข้ารับสินค้าน้อยที่สุด");
             }
 
 

@@ -181,7 +181,6 @@ namespace EllaBex
             {
                 doc.Close();
                 ScriptManager.RegisterStartupScript(Page, typeof(Page), "ReportError", "alert(" + HttpUtility.JavaScriptStringEncode("The report could not be created: " + ex.Message, true) + ");", true);
-                return;
             }
         }
 

@@ -25,53 +25,46 @@ namespace EllaBex
 
         public DataSet TakeData(string command, string name, Dictionary<string, object> parameters, CommandType commandType)
         {
-            try
+            var datasource = new DataSet();
+            var commandSql = new System.Data.SqlClient.SqlCommand(command, (System.Data.SqlClient.SqlConnection)Connection);
+
+            commandSql.CommandType = commandType;
+
+            if (parameters != null)
             {
-                var datasource = new DataSet();
-                var commandSql = new System.Data.SqlClient.SqlCommand(command, (System.Data.SqlClient.SqlConnection)Connection);
-
-                commandSql.CommandType = commandType;
-
-                if (parameters != null)
+                foreach (KeyValuePair<string, object> obj in parameters)
                 {
-                    foreach (KeyValuePair<string, object> obj in parameters)
+                    if (obj.Value == null)
                     {
-                        if (obj.Value == null)
-                        {
-                            commandSql.Parameters.AddWithValue(obj.Key, System.DBNull.Value);
-                        }
-                        else if (obj.Value == (object)string.Empty)
-                        {
-                            commandSql.Parameters.AddWithValue(obj.Key, System.DBNull.Value);
-                        }
-                        else
-                        {
-                            commandSql.Parameters.AddWithValue(obj.Key, obj.Value);
-                        }
-
+                        commandSql.Parameters.AddWithValue(obj.Key, System.DBNull.Value);
                     }
-                }
-
-                if (HttpContext.Current.Session["user_authen"] != null)
-                {
-                    var user = HttpContext.Current.Session["user_authen"] as MUser;
-                    if (user != null)
+                    else if (obj.Value == (object)string.Empty)
                     {
-                        commandSql.Parameters.AddWithValue("@User_Id", user.Id);
+                        commandSql.Parameters.AddWithValue(obj.Key, System.DBNull.Value);
                     }
+                    else
+                    {
+                        commandSql.Parameters.AddWithValue(obj.Key, obj.Value);
+                    }
+
                 }
-
-
-                var sda = new System.Data.SqlClient.SqlDataAdapter(commandSql);
-
-
-                sda.Fill(datasource, name);
-                return datasource;
             }
-            catch
+
+            if (HttpContext.Current.Session["user_authen"] != null)
             {
-                throw;
+                var user = HttpContext.Current.Session["user_authen"] as MUser;
+                if (user != null)
+                {
+                    commandSql.Parameters.AddWithValue("@User_Id", user.Id);
+                }
             }
+
+
+            var sda = new System.Data.SqlClient.SqlDataAdapter(commandSql);
+
+
+            sda.Fill(datasource, name);
+            return datasource;
 
         }
 

@@ -110,17 +110,17 @@ namespace EllaBex
                     // separator is still set.
                     var StatusArr = Status.Split(',').Distinct();
                     var StatusSep = "";
-                    foreach (var StatusIndex in StatusArr)
+                    foreach (var StatusCode in StatusArr)
                     {
-                        if (StatusIndex == "0")
+                        if (StatusCode == "0")
                         {
                             StatusName = StatusName + StatusSep + "เข้า";
                         }
-                        else if (StatusIndex == "1")
+                        else if (StatusCode == "1")
                         {
                             StatusName = StatusName + StatusSep + "ออก";
                         }
-                        else if (StatusIndex == "2")
+                        else if (StatusCode == "2")
                         {
                             StatusName = StatusName + StatusSep + "อื่นๆ";
                         }

@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 
 namespace EllaBex.Tests;
 
-/// <summary>Jobs 3 to 6: register a user, manage users, the user list and the sign-in report.</summary>
+/// <summary>The admin pages: register a user, manage users, the user list and the sign-in report.</summary>
 public class AdminTests
 {
     static Browser Register(string name, string password, string email, string level = "2")

@@ -1,6 +1,6 @@
 namespace EllaBex.Tests;
 
-/// <summary>Jobs 7 to 14: the report pages, the viewer, the web service and the page method.</summary>
+/// <summary>The report pages, the viewer, the web service and the page method.</summary>
 public class ReportTests
 {
     const string All = "ทั้งหมด";

@@ -1,6 +1,6 @@
 namespace EllaBex.Tests;
 
-/// <summary>Jobs 1, 2 and 15: sign-in and out, the master page's access rules, home and contact.</summary>
+/// <summary>Sign-in and out, the master page's access rules, home and contact.</summary>
 public class SignInTests
 {
     static readonly string[] AdminPages = { "NewAccountRegisterPage.aspx", "ManageUserPage.aspx", "AgentInfoPage.aspx", "UserLogInReport.aspx" };
